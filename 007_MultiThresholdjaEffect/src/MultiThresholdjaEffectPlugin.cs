@@ -120,7 +120,7 @@ namespace MultiThresholdjaEffect
 		{
 			// The selection is fetched for every rectangle but never used; clipping comes only
 			// from the rectangles the host passes.
-			Rectangle selection = EnvironmentParameters.GetSelection(src.Bounds);
+			Rectangle selection = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
 			ColorBgra colorBgra;
 			int num = 0;
 			for (int i = rect.Top; i < rect.Bottom; i++)
