@@ -136,7 +136,16 @@ namespace PaintDotNet
 				string name = setting.Substring(0, eq);
 				if (!props.Any(p => p.Name == name)) throw new KeyNotFoundException("Unknown option '" + name + "'.");
 				Property property = props[name];
-				property.Value = ParseValue(property, setting.Substring(eq + 1), configUI);
+				object value;
+				try
+				{
+					value = ParseValue(property, setting.Substring(eq + 1), configUI);
+				}
+				catch (Exception e) when (e is FormatException || e is OverflowException)
+				{
+					throw new FormatException(name + ": " + e.Message);
+				}
+				property.Value = value;
 			}
 			return new PropertyBasedEffectConfigToken(props);
 		}
@@ -248,6 +257,7 @@ namespace PaintDotNet
 
 		public static Surface LoadSurface(string path)
 		{
+			if (!File.Exists(path)) throw new FileNotFoundException("No such image: " + path);
 			using (Bitmap bitmap = new Bitmap(path))
 			{
 				Surface surface = new Surface(bitmap.Width, bitmap.Height);

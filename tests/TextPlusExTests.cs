@@ -38,26 +38,34 @@ namespace Tests
             return Enumerable.Range(0, rows ? s.Height : s.Width).Where(i => inked(i) && (i == 0 || !inked(i - 1))).ToArray();
         }
 
-        [Fact]
-        public void The_start_shows_the_dialog_and_renders_its_text_after_OK()
+        // Runs the start while the dialog, once shown, is answered as a user would.
+        private static int RunAnswering(Action<Form> answer, Surface input, out Surface output)
         {
-            EventHandler typeAndOk = (s, e) =>
+            EventHandler onIdle = (s, e) =>
             {
                 Form dialog = Application.OpenForms.OfType<EffectConfigDialog>().FirstOrDefault();
-                if (dialog == null || !dialog.Visible) return;
-                dialog.Controls["richTextBox"].Text = "Hi";
-                ((Button)dialog.Controls["buttonOK"]).PerformClick();
+                if (dialog != null && dialog.Visible) answer(dialog);
             };
-            Application.Idle += typeAndOk;
-            Surface output;
+            Application.Idle += onIdle;
             try
             {
-                Assert.Equal(0, Run(typeof(TextPlusExEffectPlugin), Image(120, 80, Rgba(0, 200, 0)), out output));
+                return Run(typeof(TextPlusExEffectPlugin), input, out output);
             }
             finally
             {
-                Application.Idle -= typeAndOk;
+                Application.Idle -= onIdle;
             }
+        }
+
+        [Fact]
+        public void The_start_shows_the_dialog_and_renders_its_text_after_OK()
+        {
+            Surface output;
+            Assert.Equal(0, RunAnswering(dialog =>
+            {
+                dialog.Controls["richTextBox"].Text = "Hi";
+                ((Button)dialog.Controls["buttonOK"]).PerformClick();
+            }, Image(120, 80, Rgba(0, 200, 0)), out output));
             // Canvas clear is on in a fresh dialog: the text stands in black on transparency.
             Rectangle text = Box(output, c => c.A > 200);
             Assert.False(text.IsEmpty);
@@ -68,21 +76,9 @@ namespace Tests
         [Fact]
         public void Cancel_writes_nothing_and_fails()
         {
-            EventHandler cancel = (s, e) =>
-            {
-                Form dialog = Application.OpenForms.OfType<EffectConfigDialog>().FirstOrDefault();
-                if (dialog != null && dialog.Visible) ((Button)dialog.Controls["buttonCancel"]).PerformClick();
-            };
-            Application.Idle += cancel;
             Surface output;
-            try
-            {
-                Assert.NotEqual(0, Run(typeof(TextPlusExEffectPlugin), Image(20, 20, Rgba(0, 200, 0)), out output));
-            }
-            finally
-            {
-                Application.Idle -= cancel;
-            }
+            Assert.NotEqual(0, RunAnswering(dialog => ((Button)dialog.Controls["buttonCancel"]).PerformClick(),
+                Image(20, 20, Rgba(0, 200, 0)), out output));
             Assert.Null(output);
         }
 
