@@ -77,15 +77,17 @@ namespace TextPlusEx
 
                 // Each character's advance along its line: the manual pitch (not in justify, whose
                 // pitch box is off), else its own width, or its height when set upright in a column.
+                SizeF[][] sizes = new SizeF[lines.Length][];
                 float[][] advances = new float[lines.Length][];
                 for (int n = 0; n < lines.Length; n++)
                 {
+                    sizes[n] = new SizeF[lines[n].Length];
                     advances[n] = new float[lines[n].Length];
                     for (int c = 0; c < lines[n].Length; c++)
                     {
-                        SizeF measured = g.MeasureString(lines[n][c].ToString(), font, PointF.Empty, format);
+                        sizes[n][c] = g.MeasureString(lines[n][c].ToString(), font, PointF.Empty, format);
                         if (token.mpitchcheck && token.style != 3) advances[n][c] = token.munualpitch;
-                        else advances[n][c] = token.style == 5 ? measured.Height : measured.Width;
+                        else advances[n][c] = token.style == 5 ? sizes[n][c].Height : sizes[n][c].Width;
                     }
                 }
                 float longest = advances.Max(a => a.Sum());
@@ -123,8 +125,7 @@ namespace TextPlusEx
                             else
                             {
                                 // 和文縦書き: upright, centred in its column.
-                                float width = g.MeasureString(lines[n][c].ToString(), font, PointF.Empty, format).Width;
-                                g.TranslateTransform(column + (lineHeight - width) / 2, along);
+                                g.TranslateTransform(column + (lineHeight - sizes[n][c].Width) / 2, along);
                             }
                         }
                         // 縦横比: the character is stretched vertically by the aspect ratio.
