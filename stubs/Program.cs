@@ -134,7 +134,6 @@ namespace PaintDotNet
 			{
 				int eq = setting.IndexOf('=');
 				string name = setting.Substring(0, eq);
-				if (!props.Any(p => p.Name == name)) throw new KeyNotFoundException("Unknown option '" + name + "'.");
 				Property property = props[name];
 				object value;
 				try
