@@ -1,7 +1,9 @@
 // Stand-in for the Paint.NET host (not Paint.NET itself): the base types of its API that the
 // plug-ins call, written from their callers. Surfaces hold 32-bit BGRA pixels in unmanaged memory.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 
@@ -106,13 +108,79 @@ namespace PaintDotNet
 		}
 
 		/// <summary>
-		/// A Bitmap over this surface's own memory, so what is drawn on it lands in the surface.
-		/// Under Mono's libgdiplus only the premultiplied format passes drawing through to the
-		/// memory, so the alpha of partly covered pixels is written premultiplied.
+		/// A Bitmap over this surface's own memory in its straight-alpha format, for reading and
+		/// showing the image, as the underlay of a centre picker. Drawing goes through
+		/// RenderArgs.Graphics instead.
 		/// </summary>
 		public Bitmap CreateAliasedBitmap()
 		{
-			return new Bitmap(Width, Height, Stride, PixelFormat.Format32bppPArgb, scan0);
+			return new Bitmap(Width, Height, Stride, PixelFormat.Format32bppArgb, scan0);
+		}
+
+		/// <summary>A Graphics drawing on a premultiplied copy of the surface, until CommitDrawings.</summary>
+		private sealed class Drawing
+		{
+			/// <summary>The premultiplied pixels the drawing started from.</summary>
+			public int[] Kept;
+			/// <summary>The bitmap's own pixels, drawn on.</summary>
+			public int[] Pixels;
+			public GCHandle Handle;
+			public Bitmap Bitmap;
+			public Graphics Graphics;
+		}
+
+		private readonly List<Drawing> drawings = new List<Drawing>();
+
+		/// <summary>
+		/// A Graphics for this surface. libgdiplus draws premultiplied, so it draws on a
+		/// premultiplied copy of the pixels as they are now; CommitDrawings brings the result back.
+		/// </summary>
+		internal Graphics CreateGraphics()
+		{
+			Drawing d = new Drawing();
+			d.Kept = new int[Width * Height];
+			Marshal.Copy(scan0, d.Kept, 0, d.Kept.Length);
+			for (int i = 0; i < d.Kept.Length; i++)
+			{
+				uint v = (uint)d.Kept[i], a = v >> 24;
+				d.Kept[i] = (int)((a << 24) | Channel(v, 16, a, 255) | Channel(v, 8, a, 255) | Channel(v, 0, a, 255));
+			}
+			d.Pixels = (int[])d.Kept.Clone();
+			d.Handle = GCHandle.Alloc(d.Pixels, GCHandleType.Pinned);
+			d.Bitmap = new Bitmap(Width, Height, Stride, PixelFormat.Format32bppPArgb, d.Handle.AddrOfPinnedObject());
+			d.Graphics = Graphics.FromImage(d.Bitmap);
+			drawings.Add(d);
+			return d.Graphics;
+		}
+
+		/// <summary>
+		/// Writes into the surface, un-premultiplied, the pixels inside rect that a Graphics drawing
+		/// changed, then lets the drawings go. Every other pixel keeps its exact value.
+		/// </summary>
+		internal void CommitDrawings(Rectangle rect)
+		{
+			foreach (Drawing d in drawings)
+			{
+				d.Graphics.Flush(FlushIntention.Sync);
+				for (int y = rect.Top; y < rect.Bottom; y++)
+					for (int x = rect.Left; x < rect.Right; x++)
+					{
+						uint v = (uint)d.Pixels[y * Width + x], a = v >> 24;
+						if (v == (uint)d.Kept[y * Width + x]) continue;
+						uint straight = a == 0 ? 0 : (a << 24) | Channel(v, 16, 255, a) | Channel(v, 8, 255, a) | Channel(v, 0, 255, a);
+						Marshal.WriteInt32(scan0, Offset(x, y), (int)straight);
+					}
+				d.Graphics.Dispose();
+				d.Bitmap.Dispose();
+				d.Handle.Free();
+			}
+			drawings.Clear();
+		}
+
+		/// <summary>The 8-bit channel of v at shift, times mul over div, rounded and at most 255.</summary>
+		private static uint Channel(uint v, int shift, uint mul, uint div)
+		{
+			return Math.Min(255, (((v >> shift) & 255) * mul + div / 2) / div) << shift;
 		}
 
 		public void Dispose()
@@ -133,12 +201,12 @@ namespace PaintDotNet
 
 		public Surface Surface { get; private set; }
 
-		/// <summary>Draws into the surface's memory through an aliased bitmap.</summary>
+		/// <summary>Draws on the surface; the host commits what is drawn after each Render call.</summary>
 		public Graphics Graphics
 		{
 			get
 			{
-				if (graphics == null) graphics = Graphics.FromImage(Surface.CreateAliasedBitmap());
+				if (graphics == null) graphics = Surface.CreateGraphics();
 				return graphics;
 			}
 		}

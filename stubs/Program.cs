@@ -56,7 +56,7 @@ namespace PaintDotNet
 				using (Surface src = LoadSurface(args[1]))
 				{
 					Rectangle bounds = Rectangle.Intersect(selection ?? src.Bounds, src.Bounds);
-					if (bounds.IsEmpty) throw new FormatException("The selection lies outside the image.");
+					if (bounds.Width <= 0 || bounds.Height <= 0) throw new FormatException("The selection has no area inside the image.");
 					effect.EnvironmentParameters = new EffectEnvironmentParameters(primary, secondary, src, bounds);
 					EffectConfigToken token = Configure(effect, settings, output);
 					if (token == null)
@@ -219,7 +219,8 @@ namespace PaintDotNet
 
 		/// <summary>
 		/// Renders the selection's bounds into a copy of the source, band by band as the host
-		/// hands an effect its region; the pixels outside keep the source.
+		/// hands an effect its region, committing what each call drew; the pixels outside keep the
+		/// source, whatever the effect wrote there.
 		/// </summary>
 		public static Surface Render(Effect effect, EffectConfigToken token, Surface src, Rectangle bounds)
 		{
@@ -235,7 +236,13 @@ namespace PaintDotNet
 				bands.Add(new Rectangle(bounds.Left, top, bounds.Width, Math.Min(BandHeight, bounds.Bottom - top)));
 			Rectangle[] rois = bands.ToArray();
 			for (int i = 0; i < rois.Length; i++)
+			{
 				effect.Render(token, dstArgs, srcArgs, rois, i, 1);
+				dst.CommitDrawings(rois[i]);
+			}
+			for (int y = 0; y < src.Height; y++)
+				for (int x = 0; x < src.Width; x++)
+					if (!bounds.Contains(x, y)) dst[x, y] = src[x, y];
 			return dst;
 		}
 
