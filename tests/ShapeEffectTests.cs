@@ -24,6 +24,20 @@ namespace Tests
             Assert.Equal(0, output[13, 14].A);
             Assert.Equal(0, output[15, 15].A);
         }
+
+        // In the selection x 3-12, y 4-12, a pixel of its left column grows right, up and down,
+        // not past its left edge; in a one-column selection, nothing outside the column changes.
+        [Fact]
+        public void An_opaque_pixel_in_the_selections_left_column_grows_inside_the_selection_only()
+        {
+            Surface input = Image(16, 16, Rgba(0, 0, 0, 0));
+            input[3, 8] = Rgba(255, 0, 0);
+            Surface output = Render(typeof(expansionEffectPlugin), input, "--selection", "3,4,10,9");
+            Assert.Equal(new Rectangle(3, 7, 2, 3), Box(output, c => c.A == 255));
+            Assert.Equal(Rgba(255, 0, 0), output[3, 7]);
+            output = Render(typeof(expansionEffectPlugin), input, "--selection", "3,4,1,9");
+            Assert.Equal(new Rectangle(3, 7, 1, 3), Box(output, c => c.A == 255));
+        }
     }
 
     public class PerspectivejaTests

@@ -87,12 +87,11 @@ namespace expansionEffect
                         dst[x + 1, y - 1] = col;
                         dst[x + 1, y + 1] = col;
                     }
-                    //右辺
-                    if (x == selectionBounds.Right && y >= selectionBounds.Top + 1 && y < selectionBounds.Bottom - 1 && a == 255)
+                    //左辺
+                    if (x == selectionBounds.Left && y >= selectionBounds.Top + 1 && y < selectionBounds.Bottom - 1 && a == 255)
                     {
                         dst[x, y - 1] = col;
                         dst[x, y + 1] = col;
-                        dst[x - 1, y] = col;
                         dst[x + 1, y] = col;
                         dst[x + 1, y - 1] = col;
                         dst[x + 1, y + 1] = col;
