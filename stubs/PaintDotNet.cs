@@ -161,7 +161,8 @@ namespace PaintDotNet
 		{
 			foreach (Drawing d in drawings)
 			{
-				d.Graphics.Flush(FlushIntention.Sync);
+				// Ending the drawing flushes it; the effect may have ended it already.
+				d.Graphics.Dispose();
 				for (int y = rect.Top; y < rect.Bottom; y++)
 					for (int x = rect.Left; x < rect.Right; x++)
 					{
@@ -170,7 +171,6 @@ namespace PaintDotNet
 						uint straight = a == 0 ? 0 : (a << 24) | Channel(v, 16, 255, a) | Channel(v, 8, 255, a) | Channel(v, 0, 255, a);
 						Marshal.WriteInt32(scan0, Offset(x, y), (int)straight);
 					}
-				d.Graphics.Dispose();
 				d.Bitmap.Dispose();
 				d.Handle.Free();
 			}
@@ -190,7 +190,7 @@ namespace PaintDotNet
 		}
 	}
 
-	public sealed class RenderArgs
+	public sealed class RenderArgs : IDisposable
 	{
 		private Graphics graphics;
 
@@ -209,6 +209,12 @@ namespace PaintDotNet
 				if (graphics == null) graphics = Surface.CreateGraphics();
 				return graphics;
 			}
+		}
+
+		/// <summary>Ends the drawing; what it drew stays for the host to commit.</summary>
+		public void Dispose()
+		{
+			if (graphics != null) graphics.Dispose();
 		}
 	}
 

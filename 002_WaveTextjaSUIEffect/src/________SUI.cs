@@ -117,6 +117,8 @@ namespace WaveTextjaSUIEffect
 		private bool Amount13 = false;
 		private bool Amount14 = false;
 		private bool Amount15 = false;
+		// Render runs on several threads at once; this guards the font check below.
+		private readonly object fontLock = new object();
 
 		public WaveTextjaSUIEffectPlugin()
 			: base(StaticName, StaticIcon, "テキストフォーメーション", EffectFlags.Configurable)
@@ -130,6 +132,7 @@ namespace WaveTextjaSUIEffect
             props.Add(new StringProperty(PropertyNames.Amount1, "", 512));
             InstalledFontCollection installedFontCollection = new InstalledFontCollection();
             FontFamily[] installedFont_array = installedFontCollection.Families;
+            installedFontCollection.Dispose();
             props.Add(new StaticListChoiceProperty(PropertyNames.Amount2, installedFont_array,0,false));
 			props.Add(new Int32Property(PropertyNames.Amount3, 16,2,288));
 			props.Add(new Int32Property(PropertyNames.Amount4, 0,0,288));
@@ -161,6 +164,7 @@ namespace WaveTextjaSUIEffect
 			PropertyControlInfo FontFamilyPropertyControl = configUI.FindControlForPropertyName(PropertyNames.Amount2);
 			InstalledFontCollection installedFontCollection = new InstalledFontCollection();
 			FontFamily[]  installedFont_array = installedFontCollection.Families;
+			installedFontCollection.Dispose();
 			foreach (FontFamily fontFamily in installedFont_array)
 			{
 				FontFamilyPropertyControl.SetValueDisplayName(fontFamily, fontFamily.Name);
@@ -207,7 +211,8 @@ namespace WaveTextjaSUIEffect
 			Amount1 = ((StringProperty)newToken.GetProperty(PropertyNames.Amount1)).Value;
             FontFamily Font_Family = (FontFamily)((StaticListChoiceProperty)newToken.GetProperty(PropertyNames.Amount2)).Value;
             // The chosen family is recreated by name, so rendering uses its own FontFamily
-            // instance.
+            // instance. The previous instance is no longer used.
+            Amount2.Dispose();
             Amount2 = new FontFamily(Font_Family.Name);
             Amount3 = ((Int32Property)newToken.GetProperty(PropertyNames.Amount3)).Value;
 			Amount4 = ((Int32Property)newToken.GetProperty(PropertyNames.Amount4)).Value;
@@ -255,11 +260,12 @@ namespace WaveTextjaSUIEffect
 			// Converts the centre to pixels. On an 800-pixel-wide canvas, a centre of 0.5 gives x
 			// = 400.
 			int xy_x_i,xy_y_i;xy_x_i = (int)(Math.Round( (double)(xy_x_d * dst_Width) ));xy_y_i = (int)(Math.Round( (double)(xy_y_d * dst_Height) ));
-			Graphics GrapX = new RenderArgs(dst).Graphics;
+			RenderArgs dstArgs = new RenderArgs(dst);
+			Graphics GrapX = dstArgs.Graphics;
 			GrapX.TextRenderingHint = TextRenderingHint.AntiAlias;
 			// Render runs once per region of interest, and every call draws the whole string. The
 			// clip keeps each call writing only inside its own rectangle.
-			GrapX.Clip = new Region(rect);
+			using (Region clip = new Region(rect)) GrapX.Clip = clip;
 			// All glyph positions below are relative to this origin, so offsets of 0 draw at the
 			// chosen centre.
 			GrapX.TranslateTransform(xy_x_i, xy_y_i);
@@ -269,8 +275,9 @@ namespace WaveTextjaSUIEffect
 			string[] Amount1_str_array = new string[Amount8 * Amount1_length];
 			int matsu_Amount3 = 0;
 			int rooter_Amount4 = 0;
-			// Half the x pitch, used as the divisor for the phase.
-			int pai_Amount9 = Amount9/2;
+			// Half the x pitch, used as the divisor for the phase. It is at least 1, so an x pitch
+			// of 0 or 1 acts like 2.
+			int pai_Amount9 = Math.Max(Amount9/2, 1);
 			// Half the y pitch is the largest amplitude in pixels.
 			int ido_Amount10 = Amount10/2;
 			double syuki_Amount11 = 0; // orizin
@@ -280,11 +287,15 @@ namespace WaveTextjaSUIEffect
 			string syomeikun = " You can not use Font-";
 			string syomeikun2 = " . \n It does not support FontStyle-Regular.\n Changes Font-Arial";
 			// Fonts without a Regular style are replaced with Arial. The field itself is
-			// overwritten, so later calls see Arial.
-			if (Amount2.IsStyleAvailable(FontStyle.Regular) != true)
+			// overwritten, so later calls see Arial. One thread at a time checks it, so only the
+			// first warns and the others find Arial.
+			lock (fontLock)
 			{
-				MessageBox.Show(syomeikun + Amount2.Name + syomeikun2,"Font Error");
-				Amount2 = new FontFamily("Arial");
+				if (Amount2.IsStyleAvailable(FontStyle.Regular) != true)
+				{
+					MessageBox.Show(syomeikun + Amount2.Name + syomeikun2,"Font Error");
+					Amount2 = new FontFamily("Arial");
+				}
 			}
 			// The source is copied into the rectangle before the text goes on top. Without this,
 			// unwritten pixels would keep whatever dst held.
@@ -432,14 +443,17 @@ namespace WaveTextjaSUIEffect
 					{
 						// Axis swap exchanges the coordinates, so the wave runs vertically instead
 						// of horizontally.
-						GrapX.DrawString(Amount1_str_array[x],Amount1_font,PrimaryColor_Brush,(int)(-Amount1_size.Height / 2 - yi_2),(int)(xi_2 - Amount1_size.Width / 2));
+						GrapX.DrawString(Amount1_str_array[x],Amount1_font,PrimaryColor_Brush,(int)(-Amount1_size.Width / 2 - yi_2),(int)(xi_2 - Amount1_size.Height / 2));
 					} else
 					{
 						GrapX.DrawString(Amount1_str_array[x],Amount1_font,PrimaryColor_Brush,(int)(xi_2 - Amount1_size.Width / 2),(int)(-Amount1_size.Height / 2 - yi_2));
 					}
+					Amount1_font.Dispose();
 
 				}
 			}
+			PrimaryColor_Brush.Dispose();
+			dstArgs.Dispose();
 		}
 	}
 }

@@ -61,6 +61,8 @@ namespace RotateTextjaSUIEffect
 		bool Amount11 = false;
 		Pair<double, double> Amount12 = Pair.Create(0.0, 0.0);
 		double Amount13 = 30;
+		// Tiles render on several threads at once; this guards the font check in Render.
+		readonly object fontLock = new object();
 
 		public RotateTextjaSUIEffectPlugin() : base(StaticName, StaticIcon, "テキストフォーメーション", EffectFlags.Configurable)
 		{
@@ -77,7 +79,8 @@ namespace RotateTextjaSUIEffect
 			props.Add(new Int32Property(PropertyNames.Amount4, 0, -500, 500));
 			props.Add(new StringProperty(PropertyNames.Amount5, "", 255));
 			props.Add(new Int32Property(PropertyNames.Amount6, 0, -500, 500));
-			FontFamily[] afonts = new InstalledFontCollection().Families;
+			FontFamily[] afonts;
+			using (InstalledFontCollection ifc = new InstalledFontCollection()) afonts = ifc.Families;
 			// The list choice stores FontFamily objects; default index 0 is the first installed
 			// family, whereas the field starts as Arial.
 			props.Add(new StaticListChoiceProperty(PropertyNames.Amount7, afonts, 0, false));
@@ -107,7 +110,8 @@ namespace RotateTextjaSUIEffect
 			configUI.SetPropertyControlValue(PropertyNames.Amount6, ControlInfoPropertyNames.DisplayName, "テキスト移動");
 			configUI.SetPropertyControlValue(PropertyNames.Amount7, ControlInfoPropertyNames.DisplayName, "フォント");
 			PropertyControlInfo setFonts = configUI.FindControlForPropertyName(PropertyNames.Amount7);
-			FontFamily[] afonts = new InstalledFontCollection().Families;
+			FontFamily[] afonts;
+			using (InstalledFontCollection ifc = new InstalledFontCollection()) afonts = ifc.Families;
 			// Labels each list entry with its family name so the dropdown shows readable text.
 			foreach (FontFamily ifonts in afonts)
 			{
@@ -128,8 +132,9 @@ namespace RotateTextjaSUIEffect
 			configUI.SetPropertyControlValue(PropertyNames.Amount12, ControlInfoPropertyNames.UpDownIncrementY, 0.01);
 
 			Surface s = this.EnvironmentParameters.SourceSurface;
-			using (Bitmap b = s.CreateAliasedBitmap())
-			using (ImageResource ir = ImageResource.FromImage(b))
+			// The dialog shows the underlay after this returns, so the bitmap stays undisposed.
+			Bitmap b = s.CreateAliasedBitmap();
+			ImageResource ir = ImageResource.FromImage(b);
 			{
 				// The source image is shown under the centre-point picker so the point can be
 				// placed by sight.
@@ -155,7 +160,8 @@ namespace RotateTextjaSUIEffect
 			// undoのエラー対策。hFontか何かがアンドゥのスタックを壊してしまう模様
 			FontFamily fontf = (FontFamily)(newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount7).Value);
 			// Copies the chosen family by name into a fresh FontFamily instead of keeping the list
-			// item, per the undo note above.
+			// item, per the undo note above. The previous copy is no longer used.
+			Amount7.Dispose();
 			Amount7 = new System.Drawing.FontFamily(fontf.Name);
 			Amount8 = newToken.GetProperty<Int32Property>(PropertyNames.Amount8).Value;
 			Amount9 = newToken.GetProperty<Int32Property>(PropertyNames.Amount9).Value;
@@ -204,26 +210,30 @@ namespace RotateTextjaSUIEffect
 			// top edge, 1 the right or bottom.
 			double wariw = (Amount12.First + 1) / 2.0;
 			double warih = (Amount12.Second + 1) / 2.0;
-			int translateX = (int)Math.Round(wariw * selectionWidth);
-			int translateY = (int)Math.Round(warih * selectionHeight);
+			int translateX = selection.Left + (int)Math.Round(wariw * selectionWidth);
+			int translateY = selection.Top + (int)Math.Round(warih * selectionHeight);
 			//	描画先
-			Graphics gfx = new RenderArgs(dst).Graphics;
+			RenderArgs gfxArgs = new RenderArgs(dst);
+			Graphics gfx = gfxArgs.Graphics;
 			gfx.TextRenderingHint = TextRenderingHint.AntiAlias;
 			// Clipping to this tile matters: each text line spans many tiles, and without the clip
 			// a call would paint outside the rectangle it owns.
-			gfx.Clip = new System.Drawing.Region(rect); // これ大事
+			using (System.Drawing.Region clip = new System.Drawing.Region(rect)) gfx.Clip = clip; // これ大事
 			// Moves the origin to the centre point. Example: a centre X of 0.5 and a selection 200
-			// wide give (0.5+1)/2 = 0.75, so 150 pixels.
+			// wide give (0.5+1)/2 = 0.75, so 150 pixels right of the selection's left edge.
 			gfx.TranslateTransform((float)translateX, (float)translateY);
 			string s1 = "Font-";
 			string s2 = " は使えません。 \nこのフォントは FontStyle-Regularをサポートしていません。\nFont-Arial　に変更します。";
 			// Fonts without a Regular style cannot build the default Font below; the family falls
-			// back to Arial after warning the user. Render runs per tile, so the box can appear
-			// more than once.
-			if (!Amount7.IsStyleAvailable(System.Drawing.FontStyle.Regular))
+			// back to Arial after warning the user. Render runs per tile, on several threads, so
+			// one tile at a time checks: the first warns and the others find Arial.
+			lock (fontLock)
 			{
-				System.Windows.Forms.MessageBox.Show(s1 + Amount7.Name + s2, "Font Error");
-				Amount7 = new System.Drawing.FontFamily("Arial");
+				if (!Amount7.IsStyleAvailable(System.Drawing.FontStyle.Regular))
+				{
+					System.Windows.Forms.MessageBox.Show(s1 + Amount7.Name + s2, "Font Error");
+					Amount7 = new System.Drawing.FontFamily("Arial");
+				}
 			}
 			// The source is copied into this tile before drawing so the text lands on the original
 			// pixels rather than on stale destination data.
@@ -241,15 +251,18 @@ namespace RotateTextjaSUIEffect
 			gfx.RotateTransform(rAmount13);
 			// The bold and italic pair picks one of four styles, with Regular when neither is set.
 			Font setfont = new Font(Amount7, Amount8);
-			if (!Amount10 && Amount11) setfont = new Font(Amount7, Amount8, FontStyle.Italic);
-			if (Amount10 && !Amount11) setfont = new Font(Amount7, Amount8, FontStyle.Bold);
-			if (Amount10 && Amount11) setfont = new Font(Amount7, Amount8, FontStyle.Bold | FontStyle.Italic);
+			if (!Amount10 && Amount11) { setfont.Dispose(); setfont = new Font(Amount7, Amount8, FontStyle.Italic); }
+			if (Amount10 && !Amount11) { setfont.Dispose(); setfont = new Font(Amount7, Amount8, FontStyle.Bold); }
+			if (Amount10 && Amount11) { setfont.Dispose(); setfont = new Font(Amount7, Amount8, FontStyle.Bold | FontStyle.Italic); }
 			// ピッチ
 			int setPitch = Amount8 + Amount9;
 			// 文字列描画
-			gfx.DrawString(Amount1, setfont, textbrsh, selection.Left + Amount2, selection.Top);
-			gfx.DrawString(Amount3, setfont, textbrsh, selection.Left + Amount4, selection.Top + (setPitch * 1));
-			gfx.DrawString(Amount5, setfont, textbrsh, selection.Left + Amount6, selection.Top + (setPitch * 2));
+			gfx.DrawString(Amount1, setfont, textbrsh, Amount2, 0);
+			gfx.DrawString(Amount3, setfont, textbrsh, Amount4, (setPitch * 1));
+			gfx.DrawString(Amount5, setfont, textbrsh, Amount6, (setPitch * 2));
+			setfont.Dispose();
+			textbrsh.Dispose();
+			gfxArgs.Dispose();
 		}
 		#endregion
 	}

@@ -106,7 +106,8 @@ namespace WaveTextjaEffect
         {
             List<Property> props = new List<Property>();
             props.Add(new StringProperty(PropertyNames.Amount1, "", 512));
-            FontFamily[] ff = new System.Drawing.Text.InstalledFontCollection().Families;
+            FontFamily[] ff;
+            using (System.Drawing.Text.InstalledFontCollection ifc = new System.Drawing.Text.InstalledFontCollection()) ff = ifc.Families;
             props.Add(new StaticListChoiceProperty(PropertyNames.Amount2, ff, 0, false));
 
             props.Add(new Int32Property(PropertyNames.Amount3, 12, 2, 288));
@@ -140,7 +141,8 @@ namespace WaveTextjaEffect
             PropertyControlInfo FontFamilyControl = configUI.FindControlForPropertyName(PropertyNames.Amount2);
             // The list values are FontFamily objects, so each one is given its family name to
             // display.
-            System.Drawing.FontFamily[] ff = new System.Drawing.Text.InstalledFontCollection().Families;
+            System.Drawing.FontFamily[] ff;
+            using (System.Drawing.Text.InstalledFontCollection ifc = new System.Drawing.Text.InstalledFontCollection()) ff = ifc.Families;
             foreach (FontFamily family in ff)
             {
                 FontFamilyControl.SetValueDisplayName(family, family.Name);
@@ -208,7 +210,8 @@ namespace WaveTextjaEffect
             Amount1 = newToken.GetProperty<StringProperty>(PropertyNames.Amount1).Value;
             FontFamily ff = (FontFamily)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount2).Value;
             // A fresh FontFamily is built from the chosen name, and that instance is the one the
-            // render code uses.
+            // render code uses. The previous instance is no longer used.
+            Amount2.Dispose();
             Amount2 = new FontFamily(ff.Name);
             Amount3 = newToken.GetProperty<Int32Property>(PropertyNames.Amount3).Value;
             Amount4 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount4).Value;
@@ -252,6 +255,8 @@ namespace WaveTextjaEffect
         private bool Amount15 = false;
         private bool Amount16 = false;
         private bool Amount17 = false;
+        // Render runs on several threads at once; this guards the font check in Render.
+        private readonly object fontLock = new object();
 
         protected override void OnRender(Rectangle[] rois, int startIndex, int length)
         {
@@ -280,11 +285,12 @@ namespace WaveTextjaEffect
 
             // The origin is moved to the chosen centre point, so every glyph position below is
             // relative to it.
-            Graphics gb = new RenderArgs(dst).Graphics;
+            RenderArgs gbArgs = new RenderArgs(dst);
+            Graphics gb = gbArgs.Graphics;
             gb.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
             // Each call draws the whole line of text but clips it to this region of interest, so
             // adjacent rectangles join up without overlap.
-            gb.Clip = new Region(rect);
+            using (Region clip = new Region(rect)) gb.Clip = clip;
             gb.TranslateTransform(documentReferencePointX, documentReferencePointY);
 
             int CharacterCount = Amount1.Length;
@@ -292,8 +298,9 @@ namespace WaveTextjaEffect
 
             int fsize = 0;
             int r = 0;
-            // Integer halving: Amount11 = 201 gives a radius of 100.
-            int xPitchRadius = Amount11 / 2;
+            // Integer halving: Amount11 = 201 gives a radius of 100. The radius is at least 1, so
+            // Amount11 = 0 or 1 acts like 2.
+            int xPitchRadius = Math.Max(Amount11 / 2, 1);
             int yPitchRadius = Amount12 / 2;
             double p = 0;
             int c = 0;
@@ -303,11 +310,14 @@ namespace WaveTextjaEffect
             string attention2 = " は使えません。 \nこのフォントは FontStyle-Regularをサポートしていません。\nFont-Arial　に変更します。";
 
             // When the family has no Regular style, the field is replaced with Arial, so later
-            // Render calls use Arial as well.
-            if (Amount2.IsStyleAvailable(FontStyle.Regular) == false)
+            // Render calls use Arial as well. One call at a time checks, so only the first warns.
+            lock (fontLock)
             {
-                System.Windows.Forms.MessageBox.Show(attention1 + Amount2.Name + attention2, "Font Error");
-                Amount2 = new FontFamily("Arial");
+                if (Amount2.IsStyleAvailable(FontStyle.Regular) == false)
+                {
+                    System.Windows.Forms.MessageBox.Show(attention1 + Amount2.Name + attention2, "Font Error");
+                    Amount2 = new FontFamily("Arial");
+                }
             }
 
             // The source pixels are copied first so the text is drawn over the picture; drawing
@@ -446,9 +456,9 @@ namespace WaveTextjaEffect
 
                     Font amountFont = new Font(Amount2, fsize);
 
-                    if ((Amount4 == false) && (Amount5 == true)) amountFont = new Font(Amount2, fsize, FontStyle.Italic);
-                    if ((Amount4 == true) && (Amount5 == false)) amountFont = new Font(Amount2, fsize, FontStyle.Bold);
-                    if ((Amount4 == true) && (Amount5 == true)) amountFont = new Font(Amount2, fsize, FontStyle.Bold | FontStyle.Italic);
+                    if ((Amount4 == false) && (Amount5 == true)) { amountFont.Dispose(); amountFont = new Font(Amount2, fsize, FontStyle.Italic); }
+                    if ((Amount4 == true) && (Amount5 == false)) { amountFont.Dispose(); amountFont = new Font(Amount2, fsize, FontStyle.Bold); }
+                    if ((Amount4 == true) && (Amount5 == true)) { amountFont.Dispose(); amountFont = new Font(Amount2, fsize, FontStyle.Bold | FontStyle.Italic); }
 
                     // The measured size is used to centre each glyph on its wave point instead of
                     // placing its top-left corner there.
@@ -458,14 +468,17 @@ namespace WaveTextjaEffect
                     // branches so a positive sine value moves the glyph up or left.
                     if (Amount9)
                     {
-                        gb.DrawString(textMagnet[i], amountFont, brush, -measuredSize.Height / 2 - y, x - measuredSize.Width / 2);
+                        gb.DrawString(textMagnet[i], amountFont, brush, -measuredSize.Width / 2 - y, x - measuredSize.Height / 2);
                     }
                     else
                     {
                         gb.DrawString(textMagnet[i], amountFont, brush, x - measuredSize.Width / 2, -measuredSize.Height / 2 - y);
                     }
+                    amountFont.Dispose();
                 }
             }
+            brush.Dispose();
+            gbArgs.Dispose();
         }
 
     }

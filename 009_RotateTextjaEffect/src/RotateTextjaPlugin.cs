@@ -115,6 +115,7 @@ namespace RotateTextjaEffect
 
             InstalledFontCollection ifc = new InstalledFontCollection();
             FontFamily[] ff = ifc.Families;
+            ifc.Dispose();
             // The choices are the installed font families, with the first family as the default.
             props.Add(new StaticListChoiceProperty(PropertyNames.Amount9, ff, 0, false));
             // Font size runs from 8 to 288 and defaults to 20.
@@ -149,6 +150,7 @@ namespace RotateTextjaEffect
             PropertyControlInfo bPCI = configUI.FindControlForPropertyName(PropertyNames.Amount9);
             InstalledFontCollection ifc = new InstalledFontCollection();
             FontFamily[] ff = ifc.Families;
+            ifc.Dispose();
             // Show each family by its name in the drop-down.
             foreach (FontFamily f in ff)
             {
@@ -165,11 +167,11 @@ namespace RotateTextjaEffect
             configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.DisplayName, "中心位置");
             // The X and Y steps are set alike, so both axes of the centre move by the same
             // amounts.
-            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderLargeChangeX, 0.05);
-            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderSmallChangeX, 0.25);
+            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderLargeChangeX, 0.25);
+            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderSmallChangeX, 0.05);
             configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.UpDownIncrementX, 0.01);
-            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderLargeChangeY, 0.05);
-            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderSmallChangeY, 0.25);
+            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderLargeChangeY, 0.25);
+            configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.SliderSmallChangeY, 0.05);
             configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.UpDownIncrementY, 0.01);
 
                 // The source image is laid under the centre picker so the point can be picked on
@@ -209,7 +211,8 @@ namespace RotateTextjaEffect
              Amount8 = newToken.GetProperty<Int32Property>(PropertyNames.Amount8).Value;
             FontFamily f = (FontFamily)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount9).Value;
             // A new family is built from the chosen name, so the font used for drawing is a
-            // separate object from the one held by the token.
+            // separate object from the one held by the token. The previous family is no longer used.
+            Amount9.Dispose();
             Amount9 = new FontFamily(f.Name);
             Amount10 = newToken.GetProperty<Int32Property>(PropertyNames.Amount10).Value;
             Amount11 = newToken.GetProperty<Int32Property>(PropertyNames.Amount11).Value;
@@ -231,6 +234,8 @@ namespace RotateTextjaEffect
           FontFamily Amount9 = new FontFamily("Arial");    
          Pair<double, double> Amount14 = Pair.Create(0.0, 0.0);
           double Amount15 = 45.0;
+          // Rectangles render on several threads at once; this guards the font check in Render.
+          readonly object fontLock = new object();
 
 
         protected override void OnCustomizeConfigUIWindowProperties(PropertyCollection props)
@@ -264,17 +269,18 @@ namespace RotateTextjaEffect
             int SWidth = selection.Right - selection.Left;
             int SHeight = selection.Bottom - selection.Top;
             // Map the centre from -1..1 to 0..1 of the selection size, e.g. First = 0 with an 800
-            // pixel wide selection gives 0.5 and Xmove 400.
+            // pixel wide selection gives 0.5 and Xmove 400 past the selection's left edge.
             double mvX = ((Amount14.First + 1) / 2.0);
             double mvY = ((Amount14.Second + 1) / 2.0);
-            int Xmove = (int)Math.Round(mvX * SWidth);
-            int Ymove = (int)Math.Round(mvY * SHeight);
+            int Xmove = selection.Left + (int)Math.Round(mvX * SWidth);
+            int Ymove = selection.Top + (int)Math.Round(mvY * SHeight);
             {
-                Graphics g = new RenderArgs(dst).Graphics;
+                RenderArgs gArgs = new RenderArgs(dst);
+                Graphics g = gArgs.Graphics;
                 g.TextRenderingHint = TextRenderingHint.AntiAlias;
                 // Each call may only write inside its own rectangle, so drawing is clipped to it
                 // even though every line of text is drawn each time.
-                g.Clip = new Region(rect);
+                using (Region clip = new Region(rect)) g.Clip = clip;
                 // Translate before rotating so the rotation turns the text about the chosen centre
                 // point rather than the surface origin.
                 g.TranslateTransform(Xmove, Ymove);
@@ -283,12 +289,16 @@ namespace RotateTextjaEffect
                 string s2 = " は使えません。 \nこのフォントは FontStyle-Regularをサポートしていません。\nFont-Arial　に変更します。";
 
                 // Font(family, size) asks for the Regular style and throws when the family lacks
-                // it, so such a family is swapped for Arial before any Font is built.
-                if (!Amount9.IsStyleAvailable(FontStyle.Regular))
+                // it, so such a family is swapped for Arial before any Font is built. One rectangle
+                // at a time checks, so only the first warns and the others find Arial.
+                lock (fontLock)
                 {
-                    MessageBox.Show(s1 + Amount9.Name + s2,
-                          "Font Error");
-                    Amount9 = new FontFamily("Arial");
+                    if (!Amount9.IsStyleAvailable(FontStyle.Regular))
+                    {
+                        MessageBox.Show(s1 + Amount9.Name + s2,
+                              "Font Error");
+                        Amount9 = new FontFamily("Arial");
+                    }
                 }
 
                 int y, x;
@@ -312,25 +322,31 @@ namespace RotateTextjaEffect
                 // combination of bold and italic replaces it.
                 if (!Amount12 && Amount13)
                 {
+                    MF.Dispose();
                     MF = new Font(Amount9, Amount10, FontStyle.Italic);
                 }
                 if (Amount12 && !Amount13)
                 {
+                    MF.Dispose();
                     MF = new Font(Amount9, Amount10, FontStyle.Bold);
                 }
                 if (Amount12 && Amount13)
                 {
+                    MF.Dispose();
                     MF = new Font(Amount9, Amount10, FontStyle.Bold | FontStyle.Italic);
                 }
                 // The line pitch is the font size plus the spacing, e.g. size 20 and spacing 10
                 // put lines at offsets 0, 30, 60 and 90.
                 int MH = Amount10 + Amount11;
-                // Each line starts at the selection's top left, moved sideways by its own shift,
-                // and the whole block is then placed by the translation and rotation.
-                g.DrawString(Amount1, MF, BS, selection.Left + Amount2, selection.Top);
-                g.DrawString(Amount3, MF, BS, selection.Left + Amount4, selection.Top + (MH));
-                g.DrawString(Amount5, MF, BS, selection.Left + Amount6, selection.Top + (MH * 2));
-                g.DrawString(Amount7, MF, BS, selection.Left + Amount8, selection.Top + (MH * 3));
+                // Each line starts at the centre point, moved sideways by its own shift, and the
+                // whole block is turned about that point.
+                g.DrawString(Amount1, MF, BS, Amount2, 0);
+                g.DrawString(Amount3, MF, BS, Amount4, (MH));
+                g.DrawString(Amount5, MF, BS, Amount6, (MH * 2));
+                g.DrawString(Amount7, MF, BS, Amount8, (MH * 3));
+                MF.Dispose();
+                BS.Dispose();
+                gArgs.Dispose();
 
 
             }
