@@ -181,5 +181,61 @@ namespace Tests
                 dialog.Close();
             }
         }
+
+        private static T Find<T>(Form dialog, string name) where T : Control
+        {
+            return (T)dialog.Controls.Find(name, true).Single();
+        }
+
+        [Fact]
+        public void A_justified_token_checks_its_button_and_enables_the_width_box()
+        {
+            using (EffectPluginConfigDialog dialog = new EffectPluginConfigDialog())
+            {
+                dialog.EffectToken = new EffectPluginConfigToken { font = FontName, style = 3 };
+                dialog.Show();
+                Assert.True(Find<RadioButton>(dialog, "radioButton4").Checked);
+                Assert.True(Find<NumericUpDown>(dialog, "numericUpDownEqual").Enabled);
+                Assert.False(Find<NumericUpDown>(dialog, "numericUdpitch").Enabled);
+                Assert.Equal(3, ((EffectPluginConfigToken)dialog.EffectToken).style);
+                dialog.Close();
+            }
+        }
+
+        // Save and open answer their file dialogs with one path; the text comes back as it was.
+        [Fact]
+        public void Saved_settings_open_with_the_whole_text()
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "textplus-" + Guid.NewGuid().ToString("N") + ".dtp");
+            EventHandler onIdle = (s, e) =>
+            {
+                Form files = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !(f is EffectConfigDialog));
+                if (files == null) return;
+                Label name = files.Controls.OfType<Label>().First(l => l.Text == "File name:");
+                files.Controls.OfType<ComboBox>().OrderBy(c => Math.Abs(c.Top - name.Top)).First().Text = path;
+                files.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+            };
+            Application.Idle += onIdle;
+            try
+            {
+                using (EffectPluginConfigDialog dialog = new EffectPluginConfigDialog())
+                {
+                    dialog.EffectToken = new EffectPluginConfigToken { font = FontName };
+                    dialog.Show();
+                    Control text = Find<RichTextBox>(dialog, "richTextBox");
+                    text.Text = "a|b\nc";
+                    Find<Button>(dialog, "buttonSave").PerformClick();
+                    text.Text = "other";
+                    Find<Button>(dialog, "buttonOpen").PerformClick();
+                    Assert.Equal("a|b\nc", text.Text);
+                    dialog.Close();
+                }
+            }
+            finally
+            {
+                Application.Idle -= onIdle;
+                System.IO.File.Delete(path);
+            }
+        }
     }
 }

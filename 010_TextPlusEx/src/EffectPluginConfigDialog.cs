@@ -133,6 +133,12 @@ namespace TextPlusEx
             else radioButton2.Checked = false;
             if (token.style == 2) radioButton3.Checked = true;
             else radioButton3.Checked = false;
+            if (token.style == 3) radioButton4.Checked = true;
+            else radioButton4.Checked = false;
+            if (token.style == 4) radioButton5.Checked = true;
+            else radioButton5.Checked = false;
+            if (token.style == 5) radioButton6.Checked = true;
+            else radioButton6.Checked = false;
     }
 
         /// <summary>
@@ -1206,8 +1212,8 @@ namespace TextPlusEx
             if (saveFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 var strPath = saveFileDialog1.FileName;
-                // This writes one line of 23 pipe-separated fields. Their order must match the
-                // dat[] indexes read in buttonOpen_Click, and the free text goes last.
+                // This writes 23 pipe-separated fields and no line break after them. Their order must
+                // match the dat[] indexes read in buttonOpen_Click, and the free text goes last.
                 var strCnt = string.Join("|",
                     new string[]{ "TextPlusData"
                         ,((EffectPluginConfigToken)EffectToken).style.ToString()
@@ -1237,7 +1243,7 @@ namespace TextPlusEx
                 // Japanese text keeps its characters between save and load.
                 using (var sr = new StreamWriter(strPath))
                 {
-                    sr.WriteLine(strCnt);
+                    sr.Write(strCnt);
                 }
             }
         }
@@ -1252,7 +1258,8 @@ namespace TextPlusEx
                 {
                     strCnt = sr.ReadToEnd();
                     //文字列の値を変える
-                    string[] dat = strCnt.Split('|');
+                    // The free text is the last of the 23 fields and may hold '|' itself.
+                    string[] dat = strCnt.Split(new[] { '|' }, 23);
                     var len = dat.Length;
                     // Only files whose first field is the "TextPlusData" header are applied. A
                     // file with fewer than 23 fields, or a field that fails to parse, throws out
