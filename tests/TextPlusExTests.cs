@@ -182,11 +182,6 @@ namespace Tests
             }
         }
 
-        private static T Find<T>(Form dialog, string name) where T : Control
-        {
-            return (T)dialog.Controls.Find(name, true).Single();
-        }
-
         [Fact]
         public void A_justified_token_checks_its_button_and_enables_the_width_box()
         {
@@ -194,9 +189,9 @@ namespace Tests
             {
                 dialog.EffectToken = new EffectPluginConfigToken { font = FontName, style = 3 };
                 dialog.Show();
-                Assert.True(Find<RadioButton>(dialog, "radioButton4").Checked);
-                Assert.True(Find<NumericUpDown>(dialog, "numericUpDownEqual").Enabled);
-                Assert.False(Find<NumericUpDown>(dialog, "numericUdpitch").Enabled);
+                Assert.True(((RadioButton)dialog.Controls["radioButton4"]).Checked);
+                Assert.True(((NumericUpDown)dialog.Controls["numericUpDownEqual"]).Enabled);
+                Assert.False(((NumericUpDown)dialog.Controls["numericUdpitch"]).Enabled);
                 Assert.Equal(3, ((EffectPluginConfigToken)dialog.EffectToken).style);
                 dialog.Close();
             }
@@ -222,11 +217,11 @@ namespace Tests
                 {
                     dialog.EffectToken = new EffectPluginConfigToken { font = FontName };
                     dialog.Show();
-                    Control text = Find<RichTextBox>(dialog, "richTextBox");
+                    Control text = dialog.Controls["richTextBox"];
                     text.Text = "a|b\nc";
-                    Find<Button>(dialog, "buttonSave").PerformClick();
+                    ((Button)dialog.Controls["buttonSave"]).PerformClick();
                     text.Text = "other";
-                    Find<Button>(dialog, "buttonOpen").PerformClick();
+                    ((Button)dialog.Controls["buttonOpen"]).PerformClick();
                     Assert.Equal("a|b\nc", text.Text);
                     dialog.Close();
                 }
