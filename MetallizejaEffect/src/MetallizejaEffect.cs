@@ -197,7 +197,7 @@ namespace MetallizejaEffect
 						// minimum when Amount1 is 0. For example, with reichi 255, colorSum 0
 						// gives sin(-π/2) = -1 and output 0, while colorSum 255 gives sin(π/2) = 1
 						// and output 254.
-						double fi = (double)3.141592653589793 / reichi * colorSum + 3.141592653589793 * Amount1 / 180 - 1.5707963267948966;
+						double fi = Math.PI / reichi * colorSum + Math.PI * Amount1 / 180 - Math.PI / 2;
 						double x = System.Math.Sin(fi);
 
 						// Since x is in [-1, 1], 127*x+127 stays in 0..254, so the byte cast
@@ -215,7 +215,7 @@ namespace MetallizejaEffect
 
 						int colorSum = (yR + yG + yB) / 1000;
 
-						double fi = (double)3.141592653589793 / reichi * colorSum + 3.141592653589793 * Amount1 / 180 - 1.5707963267948966;
+						double fi = Math.PI / reichi * colorSum + Math.PI * Amount1 / 180 - Math.PI / 2;
 						double x = System.Math.Sin(fi);
 
 						// Every channel moves by the same amount, so the pixel's luma lands on the
@@ -247,13 +247,13 @@ namespace MetallizejaEffect
 						int yG = CurrentPixel.G;
 						int yB = CurrentPixel.B;
 
-						double fiR = (double)3.141592653589793 / reichi * yR + 3.141592653589793 * Amount1 / 180 - 1.5707963267948966;
+						double fiR = Math.PI / reichi * yR + Math.PI * Amount1 / 180 - Math.PI / 2;
 						double xR = System.Math.Sin(fiR);
 
-						double fiG = (double)3.141592653589793 / reichi * yG + 3.141592653589793 * Amount1 / 180 - 1.5707963267948966;
+						double fiG = Math.PI / reichi * yG + Math.PI * Amount1 / 180 - Math.PI / 2;
 						double xG = System.Math.Sin(fiG);
 
-						double fiB = (double)3.141592653589793 / reichi * yB + 3.141592653589793 * Amount1 / 180 - 1.5707963267948966;
+						double fiB = Math.PI / reichi * yB + Math.PI * Amount1 / 180 - Math.PI / 2;
 						double xB = System.Math.Sin(fiB);
 
 						CurrentPixel.R = (byte)(127 * xR + 127);
