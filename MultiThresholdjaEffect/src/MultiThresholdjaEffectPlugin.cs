@@ -58,7 +58,7 @@ namespace MultiThresholdjaEffect
 		{
 			List<Property> list = new List<Property>();
 			// The minimum of 1 lets a pixel with level 0 still reach the black branch, because
-			// Render tests num < Amount1.
+			// Render tests level < Amount1.
 			list.Add(new Int32Property(PropertyNames.Amount1, 1, 1, 255));
 			list.Add(new Int32Property(PropertyNames.Amount2, 0, 0, 255));
 			// The enum's declaration order fixes each option's integer value, which Render
@@ -122,7 +122,7 @@ namespace MultiThresholdjaEffect
 			// from the rectangles the host passes.
 			Rectangle selection = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
 			ColorBgra colorBgra;
-			int num = 0;
+			int level = 0;
 			for (int i = rect.Top; i < rect.Bottom; i++)
 			{
 				for (int j = rect.Left; j < rect.Right; j++)
@@ -137,10 +137,10 @@ namespace MultiThresholdjaEffect
 						case 0:
 							// Weights 299/587/114 sum to 1000, so integer division gives 0..255;
 							// for example, R=G=B=200 gives 200.
-							int num2 = 299 * (int)colorBgra.R;
-							int num3 = 587 * (int)colorBgra.G;
-							int num4 = 114 * (int)colorBgra.B;
-							num = (num2 + num3 + num4) / 1000;
+							int yR = 299 * colorBgra.R;
+							int yG = 587 * colorBgra.G;
+							int yB = 114 * colorBgra.B;
+							level = (yR + yG + yB) / 1000;
 							break;
 						case 1:
 							// Copying the chosen channel into the other two channels makes the
@@ -148,37 +148,37 @@ namespace MultiThresholdjaEffect
 							// anyway.
 							colorBgra.G = colorBgra.R;
 							colorBgra.B = colorBgra.R;
-							num = (int)colorBgra.R;
+							level = colorBgra.R;
 							break;
 						case 2:
 							colorBgra.R = colorBgra.G;
 							colorBgra.B = colorBgra.G;
-							num = (int)colorBgra.G;
+							level = colorBgra.G;
 							break;
 						case 3:
 							colorBgra.R = colorBgra.B;
 							colorBgra.G = colorBgra.B;
-							num = (int)colorBgra.B;
+							level = colorBgra.B;
 							break;
 					}
 					
-					if(num < Amount1)
+					if(level < Amount1)
 					{
 						colorBgra.R = 0;
 						colorBgra.G = 0;
 						colorBgra.B = 0;
 					}
 
-					// This test and the next both use num >= Amount1 and differ only in Amount4,
+					// This test and the next both use level >= Amount1 and differ only in Amount4,
 					// so exactly one of the three branches applies to each pixel.
-					if(num >= Amount1 && !Amount4)
+					if(level >= Amount1 && !Amount4)
 					{
 						colorBgra.R = 255;
 						colorBgra.G = 255;
 						colorBgra.B = 255;
 					}
 
-					if(num >= Amount1 && Amount4)
+					if(level >= Amount1 && Amount4)
 					{
 						// Rereading the source restores the original colour and alpha, dropping
 						// the forced alpha of 255.
