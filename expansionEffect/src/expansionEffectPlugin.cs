@@ -71,7 +71,7 @@ namespace expansionEffect
                     col = src[x, y];
                     // Only fully opaque pixels (alpha 255) spread. Partly transparent pixels are
                     // neither spread nor changed.
-                    int a = (int)col.A;
+                    int a = col.A;
                     //中央
                     if (x >= selectionBounds.Left + 1 && x < selectionBounds.Right - 1 && y >= selectionBounds.Top + 1 && y < selectionBounds.Bottom - 1 && a == 255)
                     {
