@@ -183,39 +183,39 @@ namespace ChannelMixerjaEffect {
 		{
 			EnvironmentParameters.GetSelection(src.Bounds);
 		{
-			ColorBgra pixel091;
+			ColorBgra pixel;
 
 			for (int y = rect.Top; y < rect.Bottom; y++)
 			{
 				for (int x = rect.Left; x < rect.Right; x++)
 				{
 					// Alpha is copied unchanged from the source; only R, G and B are remixed.
-					pixel091 = src[x, y];
+					pixel = src[x, y];
 					if (Amount10)
 					//Monochrome processing
 						{
 							// Grey mode reuses only the first three weights, the output-red mix;
 							// the other six are ignored while this is on.
-							int x11  = Amount1 * pixel091.R;
-							int x12  = Amount2 * pixel091.G;
-							int x13  = Amount3 * pixel091.B;
+							int x11  = Amount1 * pixel.R;
+							int x12  = Amount2 * pixel.G;
+							int x13  = Amount3 * pixel.B;
 							// Integer division truncates toward zero, so a sum of -150 gives -1,
 							// which the clamp below lifts to 0.
 							int x14  = ((x11 + x12 + x13)/100);
 
 							if(x14 < 0) {x14 = 0;}
 							if(x14 > 255) {x14 = 255;}
-							pixel091.R = (byte)x14;
-							pixel091.G = (byte)x14;
-							pixel091.B = (byte)x14;
+							pixel.R = (byte)x14;
+							pixel.G = (byte)x14;
+							pixel.B = (byte)x14;
 						}
 					else
 						{
 						//R
 
-							int x1  = Amount1 * pixel091.R;
-							int x2  = Amount2 * pixel091.G;
-							int x3  = Amount3 * pixel091.B;
+							int x1  = Amount1 * pixel.R;
+							int x2  = Amount2 * pixel.G;
+							int x3  = Amount3 * pixel.B;
 							// Weights are percentages, so the sum is divided by 100. Example:
 							// R=200, G=100, B=50 with weights 50, 30, 20 gives
 							// (10000+3000+1000)/100 = 140.
@@ -228,17 +228,17 @@ namespace ChannelMixerjaEffect {
 							if(x4 > 255) {x4 = 255;}
 						//G
 
-							int x5  = Amount4 * pixel091.R;
-							int x6  = Amount5 * pixel091.G;
-							int x7  = Amount6 * pixel091.B;
+							int x5  = Amount4 * pixel.R;
+							int x6  = Amount5 * pixel.G;
+							int x7  = Amount6 * pixel.B;
 							int x8  = ((x5 + x6 + x7)/100);
 
 							if(x8 < 0) {x8 = 0;}
 							if(x8 > 255) {x8 = 255;}
 						//B
-							int x9 = Amount7 * pixel091.R;
-							int x10  = Amount8 * pixel091.G;
-							int x11  = Amount9 * pixel091.B;
+							int x9 = Amount7 * pixel.R;
+							int x10  = Amount8 * pixel.G;
+							int x11  = Amount9 * pixel.B;
 							int x12  = ((x9 + x10 + x11)/100);
 
 							if(x12 < 0) {x12 = 0;}
@@ -247,14 +247,14 @@ namespace ChannelMixerjaEffect {
 							// The three outputs are written only after all mixes are computed,
 							// because each mix reads the source R, G and B from the same pixel
 							// value that is being overwritten.
-							pixel091.R = (byte)x4;
-							pixel091.G = (byte)x8;
-							pixel091.B = (byte)x12;
+							pixel.R = (byte)x4;
+							pixel.G = (byte)x8;
+							pixel.B = (byte)x12;
 						}
 
 						// Every pixel of the rectangle is written, including unchanged ones, since
 						// dst starts without the source content.
-						dst[x, y] = pixel091;
+						dst[x, y] = pixel;
 
 					}
 					}
