@@ -259,7 +259,7 @@ namespace WaveTextjaSUIEffect
 			xy_x_d = (Amount6.First + 1) / 2; xy_y_d = (Amount6.Second + 1) / 2;
 			// Converts the centre to pixels. On an 800-pixel-wide canvas, a centre of 0.5 gives x
 			// = 400.
-			int xy_x_i,xy_y_i;xy_x_i = (int)(Math.Round( (double)(xy_x_d * dst_Width) ));xy_y_i = (int)(Math.Round( (double)(xy_y_d * dst_Height) ));
+			int xy_x_i,xy_y_i;xy_x_i = (int)Math.Round(xy_x_d * dst_Width);xy_y_i = (int)Math.Round(xy_y_d * dst_Height);
 			RenderArgs dstArgs = new RenderArgs(dst);
 			Graphics GrapX = dstArgs.Graphics;
 			GrapX.TextRenderingHint = TextRenderingHint.AntiAlias;
@@ -431,22 +431,22 @@ namespace WaveTextjaSUIEffect
 					}
 					
 					int xi_2, yi_2;
-					xi_2 = (int)(syuki_Amount11); xi_2 = xi_2 + 0;
+					xi_2 = (int)(syuki_Amount11);
 					// Screen y grows downward, so the offset is subtracted below, making a
 					// positive sine rise. The start angle is added to the phase as it stands.
-					yi_2 = (int)(rooter_Amount4 * Math.Sin(syuki_tani_Amount11 + Amount12)); yi_2 = yi_2 + 0;
-					// The size is truncated to whole points.
-					Font Amount1_font = new Font(Amount2,(int)(matsu_Amount3));
+					yi_2 = (int)(rooter_Amount4 * Math.Sin(syuki_tani_Amount11 + Amount12));
+					// The size is in whole points.
+					Font Amount1_font = new Font(Amount2,matsu_Amount3);
 					// The glyph's measured size is used to centre it on its wave point.
 					Size Amount1_size = TextRenderer.MeasureText(Amount1_str_array[x],Amount1_font);
 					if (Amount7 == true)
 					{
 						// Axis swap exchanges the coordinates, so the wave runs vertically instead
 						// of horizontally.
-						GrapX.DrawString(Amount1_str_array[x],Amount1_font,PrimaryColor_Brush,(int)(-Amount1_size.Width / 2 - yi_2),(int)(xi_2 - Amount1_size.Height / 2));
+						GrapX.DrawString(Amount1_str_array[x],Amount1_font,PrimaryColor_Brush,-Amount1_size.Width / 2 - yi_2,xi_2 - Amount1_size.Height / 2);
 					} else
 					{
-						GrapX.DrawString(Amount1_str_array[x],Amount1_font,PrimaryColor_Brush,(int)(xi_2 - Amount1_size.Width / 2),(int)(-Amount1_size.Height / 2 - yi_2));
+						GrapX.DrawString(Amount1_str_array[x],Amount1_font,PrimaryColor_Brush,xi_2 - Amount1_size.Width / 2,-Amount1_size.Height / 2 - yi_2);
 					}
 					Amount1_font.Dispose();
 
