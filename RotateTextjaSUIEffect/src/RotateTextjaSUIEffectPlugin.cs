@@ -221,7 +221,7 @@ namespace RotateTextjaSUIEffect
 			using (System.Drawing.Region clip = new System.Drawing.Region(rect)) gfx.Clip = clip; // これ大事
 			// Moves the origin to the centre point. Example: a centre X of 0.5 and a selection 200
 			// wide give (0.5+1)/2 = 0.75, so 150 pixels right of the selection's left edge.
-			gfx.TranslateTransform((float)translateX, (float)translateY);
+			gfx.TranslateTransform(translateX, translateY);
 			string s1 = "Font-";
 			string s2 = " は使えません。 \nこのフォントは FontStyle-Regularをサポートしていません。\nFont-Arial　に変更します。";
 			// Fonts without a Regular style cannot build the default Font below; the family falls
@@ -244,11 +244,9 @@ namespace RotateTextjaSUIEffect
 					dst[x, y] = src[x, y];
 				}
 			}
-			float rAmount13 = 360;
 			// The angle is negated because GDI+ rotates clockwise for positive degrees, so a
 			// positive setting turns the text counter-clockwise.
-			rAmount13 = (float)(-Amount13);
-			gfx.RotateTransform(rAmount13);
+			gfx.RotateTransform((float)(-Amount13));
 			// The bold and italic pair picks one of four styles, with Regular when neither is set.
 			Font setfont = new Font(Amount7, Amount8);
 			if (!Amount10 && Amount11) { setfont.Dispose(); setfont = new Font(Amount7, Amount8, FontStyle.Italic); }
