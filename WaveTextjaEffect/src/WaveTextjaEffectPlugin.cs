@@ -278,10 +278,10 @@ namespace WaveTextjaEffect
             // Maps the centre control's -1..1 range to a 0..1 fraction of the canvas. For example,
             // First = 0.5 on an 800-pixel-wide image gives 0.75 * 800 = 600, and -1 gives the left
             // edge, 0.
-            double dstWidth = (Amount8.First + 1) / 2;
-            double dstHeight = (Amount8.Second + 1) / 2;
-            int documentReferencePointX = (int)Math.Round(dstWidth * dstRight);
-            int documentReferencePointY = (int)Math.Round(dstHeight * dstBottom);
+            double fractionX = (Amount8.First + 1) / 2;
+            double fractionY = (Amount8.Second + 1) / 2;
+            int documentReferencePointX = (int)Math.Round(fractionX * dstRight);
+            int documentReferencePointY = (int)Math.Round(fractionY * dstBottom);
 
             // The origin is moved to the chosen centre point, so every glyph position below is
             // relative to it.
@@ -294,7 +294,7 @@ namespace WaveTextjaEffect
             gb.TranslateTransform(documentReferencePointX, documentReferencePointY);
 
             int CharacterCount = Amount1.Length;
-            string[] textMagnet = new string[Amount10 * CharacterCount];
+            string[] characters = new string[Amount10 * CharacterCount];
 
             int fsize = 0;
             int r = 0;
@@ -305,7 +305,7 @@ namespace WaveTextjaEffect
             double p = 0;
             int c = 0;
             string text_line = "";
-            int mrt = Amount6;
+            int shrinkRate = Amount6;
             string attention1 = "Font-";
             string attention2 = " は使えません。 \nこのフォントは FontStyle-Regularをサポートしていません。\nFont-Arial　に変更します。";
 
@@ -332,7 +332,7 @@ namespace WaveTextjaEffect
                 // repeats gives c = 6.
                 for (int cr = 0; cr < Amount10; ++cr) { text_line = text_line + Amount1; }
                 c = CharacterCount * Amount10;
-                for (int i = 0; i < c; ++i) { textMagnet[i] = text_line.Substring(i, 1); }
+                for (int i = 0; i < c; ++i) { characters[i] = text_line.Substring(i, 1); }
 
                 for (int i = 0; i < c; i++)
                 {
@@ -342,7 +342,7 @@ namespace WaveTextjaEffect
                     p = p + Amount13;
                     // One full sine period spans 2 * xPitchRadius pixels of p, which is about
                     // Amount11. For example, with Amount11 = 200, p = 100 gives half a period.
-                    double DD = Math.PI * p / xPitchRadius;
+                    double phase = Math.PI * p / xPitchRadius;
 
                     // With symmetry on, the amplitude rises from 0 at the ends to yPitchRadius at
                     // the middle. For example, with c = 10 and yPitchRadius = 100, r is 0, 80, 100
@@ -355,15 +355,15 @@ namespace WaveTextjaEffect
                             // With the sound-wave option off, the amplitude stays constant and the
                             // ramp only affects the font size.
                             if (Amount15 == false) r = yPitchRadius;
-                            // mrt is held below Amount3 so the divisor Amount3 - mrt is at least 1
-                            // and never zero. Amount6 may reach 288 while Amount3 may be as low as
-                            // 2.
-                            if (mrt >= Amount3) mrt = Amount3 - 1;
-                            // The size shrinks by one point for every (Amount3 - mrt) characters
-                            // of distance, using integer division. For example, Amount3 = 12, mrt
-                            // = 10 and a distance of 6 give 12 - 6/2 = 9.
-                            if (Amount7 == false) fsize = Amount3 - (c / 2 - i) / (Amount3 - mrt);
-                            if (Amount7 == true) fsize = Amount3 - i / (Amount3 - mrt);
+                            // shrinkRate is held below Amount3 so the divisor Amount3 - shrinkRate is at
+                            // least 1 and never zero. Amount6 may reach 288 while Amount3 may be as low
+                            // as 2.
+                            if (shrinkRate >= Amount3) shrinkRate = Amount3 - 1;
+                            // The size shrinks by one point for every (Amount3 - shrinkRate)
+                            // characters of distance, using integer division. For example, Amount3 =
+                            // 12, shrinkRate = 10 and a distance of 6 give 12 - 6/2 = 9.
+                            if (Amount7 == false) fsize = Amount3 - (c / 2 - i) / (Amount3 - shrinkRate);
+                            if (Amount7 == true) fsize = Amount3 - i / (Amount3 - shrinkRate);
                             // A shrink rate of 0 turns shrinking off, whatever the formula gave.
                             if (Amount6 == 0) { fsize = Amount3; }
                             // The size is kept within 1..Amount3, because Font rejects sizes of
@@ -376,9 +376,9 @@ namespace WaveTextjaEffect
                         {
                             r = yPitchRadius * 2 * (c - i) / c;
                             if (Amount15 == false) r = yPitchRadius;
-                            if (mrt >= Amount3) mrt = Amount3 - 1;
-                            if (Amount7 == false) fsize = Amount3 - (i - c / 2) / (Amount3 - mrt);
-                            if (Amount7 == true) fsize = Amount3 - (c - i) / (Amount3 - mrt);
+                            if (shrinkRate >= Amount3) shrinkRate = Amount3 - 1;
+                            if (Amount7 == false) fsize = Amount3 - (i - c / 2) / (Amount3 - shrinkRate);
+                            if (Amount7 == true) fsize = Amount3 - (c - i) / (Amount3 - shrinkRate);
                             if (Amount6 == 0) { fsize = Amount3; }
                             if (fsize <= 0) fsize = 1;
                             if (fsize > Amount3) { fsize = Amount3; }
@@ -397,9 +397,9 @@ namespace WaveTextjaEffect
                         {
                             r = yPitchRadius * 2 * (c / 2 - i) / c;
                             if (Amount15 == false) r = yPitchRadius;
-                            if (mrt >= Amount3) mrt = Amount3 - 1;
-                            if (Amount7 == false) fsize = Amount3 - (c / 2 - i) / (Amount3 - mrt);
-                            if (Amount7 == true) fsize = Amount3 - i / (Amount3 - mrt);
+                            if (shrinkRate >= Amount3) shrinkRate = Amount3 - 1;
+                            if (Amount7 == false) fsize = Amount3 - (c / 2 - i) / (Amount3 - shrinkRate);
+                            if (Amount7 == true) fsize = Amount3 - i / (Amount3 - shrinkRate);
                             if (Amount6 == 0) { fsize = Amount3; }
                             if (fsize <= 0) fsize = 1;
                             if (fsize > Amount3) { fsize = Amount3; }
@@ -409,9 +409,9 @@ namespace WaveTextjaEffect
                         {
                             r = yPitchRadius * 2 * (i - c / 2) / c;
                             if (Amount15 == false) r = yPitchRadius;
-                            if (mrt >= Amount3) mrt = Amount3 - 1;
-                            if (Amount7 == false) fsize = Amount3 - (i - c / 2) / (Amount3 - mrt);
-                            if (Amount7 == true) fsize = Amount3 - (c - i) / (Amount3 - mrt);
+                            if (shrinkRate >= Amount3) shrinkRate = Amount3 - 1;
+                            if (Amount7 == false) fsize = Amount3 - (i - c / 2) / (Amount3 - shrinkRate);
+                            if (Amount7 == true) fsize = Amount3 - (c - i) / (Amount3 - shrinkRate);
                             if (Amount6 == 0) { fsize = Amount3; }
                             if (fsize <= 0) fsize = 1;
                             if (fsize > Amount3) { fsize = Amount3; }
@@ -426,9 +426,9 @@ namespace WaveTextjaEffect
                         r = yPitchRadius * i / c;
                         if (Amount15 == false) r = yPitchRadius;
                         if (r < 0) r = 0;
-                        if (mrt >= Amount3) mrt = Amount3 - 1;
-                        if (Amount7 == false) fsize = Amount3 - i / (Amount3 - mrt);
-                        if (Amount7 == true) fsize = Amount3 - (c - i) / (Amount3 - mrt);
+                        if (shrinkRate >= Amount3) shrinkRate = Amount3 - 1;
+                        if (Amount7 == false) fsize = Amount3 - i / (Amount3 - shrinkRate);
+                        if (Amount7 == true) fsize = Amount3 - (c - i) / (Amount3 - shrinkRate);
                         if (Amount6 == 0) { fsize = Amount3; }
                         if (fsize <= 0) fsize = 1;
                         if (fsize > Amount3) { fsize = Amount3; }
@@ -441,9 +441,9 @@ namespace WaveTextjaEffect
                         r = yPitchRadius * (c - i) / c;
                         if (Amount15 == false) r = yPitchRadius;
                         if (r < 0) r = 0;
-                        if (mrt >= Amount3) mrt = Amount3 - 1;
-                        if (Amount7 == false) fsize = Amount3 - (c - i) / (Amount3 - mrt);
-                        if (Amount7 == true) fsize = Amount3 - i / (Amount3 - mrt);
+                        if (shrinkRate >= Amount3) shrinkRate = Amount3 - 1;
+                        if (Amount7 == false) fsize = Amount3 - (c - i) / (Amount3 - shrinkRate);
+                        if (Amount7 == true) fsize = Amount3 - i / (Amount3 - shrinkRate);
                         if (Amount6 == 0) { fsize = Amount3; }
                         if (fsize <= 0) fsize = 1;
                         if (fsize > Amount3) { fsize = Amount3; }
@@ -452,7 +452,7 @@ namespace WaveTextjaEffect
                     int x = (int)p;
                     // Amount14 is added directly to the radian angle, so the -90..90 range covers
                     // many periods rather than degrees.
-                    int y = (int)(r * Math.Sin(DD + Amount14));
+                    int y = (int)(r * Math.Sin(phase + Amount14));
 
                     Font amountFont = new Font(Amount2, fsize);
 
@@ -462,17 +462,17 @@ namespace WaveTextjaEffect
 
                     // The measured size is used to centre each glyph on its wave point instead of
                     // placing its top-left corner there.
-                    Size measuredSize = System.Windows.Forms.TextRenderer.MeasureText(textMagnet[i], amountFont);
+                    Size measuredSize = System.Windows.Forms.TextRenderer.MeasureText(characters[i], amountFont);
 
                     // The x/y swap draws the wave along the vertical axis. y is negated in both
                     // branches so a positive sine value moves the glyph up or left.
                     if (Amount9)
                     {
-                        gb.DrawString(textMagnet[i], amountFont, brush, -measuredSize.Width / 2 - y, x - measuredSize.Height / 2);
+                        gb.DrawString(characters[i], amountFont, brush, -measuredSize.Width / 2 - y, x - measuredSize.Height / 2);
                     }
                     else
                     {
-                        gb.DrawString(textMagnet[i], amountFont, brush, x - measuredSize.Width / 2, -measuredSize.Height / 2 - y);
+                        gb.DrawString(characters[i], amountFont, brush, x - measuredSize.Width / 2, -measuredSize.Height / 2 - y);
                     }
                     amountFont.Dispose();
                 }
