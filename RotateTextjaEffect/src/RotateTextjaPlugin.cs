@@ -147,14 +147,14 @@ namespace RotateTextjaEffect
             configUI.SetPropertyControlValue(PropertyNames.Amount7, ControlInfoPropertyNames.DisplayName, "4行目");
             configUI.SetPropertyControlValue(PropertyNames.Amount8, ControlInfoPropertyNames.DisplayName, "テキスト移動");
             configUI.SetPropertyControlValue(PropertyNames.Amount9, ControlInfoPropertyNames.DisplayName, "フォント");
-            PropertyControlInfo bPCI = configUI.FindControlForPropertyName(PropertyNames.Amount9);
+            PropertyControlInfo fontControl = configUI.FindControlForPropertyName(PropertyNames.Amount9);
             InstalledFontCollection ifc = new InstalledFontCollection();
             FontFamily[] ff = ifc.Families;
             ifc.Dispose();
             // Show each family by its name in the drop-down.
             foreach (FontFamily f in ff)
             {
-                bPCI.SetValueDisplayName(f, f.Name);
+                fontControl.SetValueDisplayName(f, f.Name);
             }
             configUI.SetPropertyControlValue(PropertyNames.Amount10, ControlInfoPropertyNames.DisplayName, "フォントサイズ");
             configUI.SetPropertyControlValue(PropertyNames.Amount11, ControlInfoPropertyNames.DisplayName, "行間");
@@ -177,9 +177,9 @@ namespace RotateTextjaEffect
                 // The source image is laid under the centre picker so the point can be picked on
                 // the picture itself.
                 Surface s = EnvironmentParameters.SourceSurface;
-                Bitmap jp = s.CreateAliasedBitmap();
-                ImageResource iMR = ImageResource.FromImage(jp);
-                configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.StaticImageUnderlay, iMR);
+                Bitmap bitmap = s.CreateAliasedBitmap();
+                ImageResource image = ImageResource.FromImage(bitmap);
+                configUI.SetPropertyControlValue(PropertyNames.Amount14, ControlInfoPropertyNames.StaticImageUnderlay, image);
 
                 configUI.SetPropertyControlValue(PropertyNames.Amount15, ControlInfoPropertyNames.DisplayName, "回転角");
                 configUI.SetPropertyControlType(PropertyNames.Amount15, PropertyControlType.AngleChooser);
@@ -262,10 +262,10 @@ namespace RotateTextjaEffect
             // the whole image when nothing is selected.
             Rectangle selection = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
 
-             ColorBgra CS = EnvironmentParameters.PrimaryColor;
+             ColorBgra primaryColor = EnvironmentParameters.PrimaryColor;
             // The primary colour is used with its alpha, so a translucent colour gives translucent
             // text.
-            SolidBrush BS = new SolidBrush(Color.FromArgb(CS.A, CS.R, CS.G, CS.B));
+            SolidBrush brush = new SolidBrush(Color.FromArgb(primaryColor.A, primaryColor.R, primaryColor.G, primaryColor.B));
             int SWidth = selection.Right - selection.Left;
             int SHeight = selection.Bottom - selection.Top;
             // Map the centre from -1..1 to 0..1 of the selection size, e.g. First = 0 with an 800
@@ -312,40 +312,38 @@ namespace RotateTextjaEffect
                     }
                 }
 
-                float ang;
                 // The angle is negated because a positive RotateTransform angle turns clockwise on
                 // a y-down surface, so a positive chooser value turns the text counter-clockwise.
-                ang = (float)(-Amount15);
-                g.RotateTransform(ang);
-                Font MF = new Font(Amount9, Amount10);
+                g.RotateTransform((float)(-Amount15));
+                Font font = new Font(Amount9, Amount10);
                 // With neither box ticked the Regular font built above is kept, and each
                 // combination of bold and italic replaces it.
                 if (!Amount12 && Amount13)
                 {
-                    MF.Dispose();
-                    MF = new Font(Amount9, Amount10, FontStyle.Italic);
+                    font.Dispose();
+                    font = new Font(Amount9, Amount10, FontStyle.Italic);
                 }
                 if (Amount12 && !Amount13)
                 {
-                    MF.Dispose();
-                    MF = new Font(Amount9, Amount10, FontStyle.Bold);
+                    font.Dispose();
+                    font = new Font(Amount9, Amount10, FontStyle.Bold);
                 }
                 if (Amount12 && Amount13)
                 {
-                    MF.Dispose();
-                    MF = new Font(Amount9, Amount10, FontStyle.Bold | FontStyle.Italic);
+                    font.Dispose();
+                    font = new Font(Amount9, Amount10, FontStyle.Bold | FontStyle.Italic);
                 }
                 // The line pitch is the font size plus the spacing, e.g. size 20 and spacing 10
                 // put lines at offsets 0, 30, 60 and 90.
-                int MH = Amount10 + Amount11;
+                int linePitch = Amount10 + Amount11;
                 // Each line starts at the centre point, moved sideways by its own shift, and the
                 // whole block is turned about that point.
-                g.DrawString(Amount1, MF, BS, Amount2, 0);
-                g.DrawString(Amount3, MF, BS, Amount4, (MH));
-                g.DrawString(Amount5, MF, BS, Amount6, (MH * 2));
-                g.DrawString(Amount7, MF, BS, Amount8, (MH * 3));
-                MF.Dispose();
-                BS.Dispose();
+                g.DrawString(Amount1, font, brush, Amount2, 0);
+                g.DrawString(Amount3, font, brush, Amount4, linePitch);
+                g.DrawString(Amount5, font, brush, Amount6, (linePitch * 2));
+                g.DrawString(Amount7, font, brush, Amount8, (linePitch * 3));
+                font.Dispose();
+                brush.Dispose();
                 gArgs.Dispose();
 
 
