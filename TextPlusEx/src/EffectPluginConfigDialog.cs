@@ -115,15 +115,15 @@ namespace TextPlusEx
             // The colour is rebuilt from the three stored bytes. Alpha is not kept in the token.
             buttonFontColor.BackColor = ColorBgra.FromBgr(token.colorB, token.colorG, token.colorR);
             checkLineSpace.Checked = token.lspacecheck;
-            numericUdLineSpace.Value = (decimal)token.linespace;
+            numericUdLineSpace.Value = token.linespace;
             checkLineHead.Checked = token.lheadcheck;
-            numericUdLineHead.Value = (decimal)token.linehead;
+            numericUdLineHead.Value = token.linehead;
             checkPitch.Checked = token.mpitchcheck;
-            numericUdpitch.Value = (decimal)token.munualpitch;
+            numericUdpitch.Value = token.munualpitch;
             checkPosition.Checked = token.position;
-            numericUpDownX.Value = (decimal)token.positionX;
-            numericUpDownY.Value = (decimal)token.positionY;
-            numericUpDownEqual.Value = (decimal)token.equalspace;
+            numericUpDownX.Value = token.positionX;
+            numericUpDownY.Value = token.positionY;
+            numericUpDownEqual.Value = token.equalspace;
             trackBarRotate.Value = token.rotate;
             checkCanvasClear.Checked = token.canvasclear;
 
@@ -1260,7 +1260,6 @@ namespace TextPlusEx
                     //文字列の値を変える
                     // The free text is the last of the 23 fields and may hold '|' itself.
                     string[] dat = strCnt.Split(new[] { '|' }, 23);
-                    var len = dat.Length;
                     // Only files whose first field is the "TextPlusData" header are applied. A
                     // file with fewer than 23 fields, or a field that fails to parse, throws out
                     // of this handler, and any controls already set keep their new values.
