@@ -181,7 +181,6 @@ namespace ChannelMixerjaEffect {
 
 		void Render(Surface dst, Surface src, Rectangle rect)
 		{
-			EnvironmentParameters.GetSelection(src.Bounds);
 		{
 			ColorBgra pixel;
 

@@ -157,7 +157,6 @@ namespace MetallizejaEffect
 		void Render(Surface dst, Surface src, Rectangle rect)
 		{
 
-			PdnRegion selectionRegion = EnvironmentParameters.GetSelection(src.Bounds);
 
 			ColorBgra CurrentPixel;
 			for (int j = rect.Top; j < rect.Bottom; j++)

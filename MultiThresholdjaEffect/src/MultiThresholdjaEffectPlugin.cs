@@ -118,9 +118,6 @@ namespace MultiThresholdjaEffect
 
 		private void Render(Surface dst, Surface src, Rectangle rect)
 		{
-			// The selection is fetched for every rectangle but never used; clipping comes only
-			// from the rectangles the host passes.
-			Rectangle selection = EnvironmentParameters.GetSelection(src.Bounds).GetBoundsInt();
 			ColorBgra colorBgra;
 			int level = 0;
 			for (int i = rect.Top; i < rect.Bottom; i++)
