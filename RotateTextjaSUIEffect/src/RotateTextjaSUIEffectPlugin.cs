@@ -135,16 +135,14 @@ namespace RotateTextjaSUIEffect
 			// The dialog shows the underlay after this returns, so the bitmap stays undisposed.
 			Bitmap b = s.CreateAliasedBitmap();
 			ImageResource ir = ImageResource.FromImage(b);
-			{
-				// The source image is shown under the centre-point picker so the point can be
-				// placed by sight.
-				configUI.SetPropertyControlValue(PropertyNames.Amount12, ControlInfoPropertyNames.StaticImageUnderlay, ir);
-				configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.DisplayName, "回転角");
-				configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.SliderLargeChange, 0.25);
-				configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.SliderSmallChange, 0.05);
-				configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.UpDownIncrement, 0.01);
-				return configUI;
-			}
+			// The source image is shown under the centre-point picker so the point can be
+			// placed by sight.
+			configUI.SetPropertyControlValue(PropertyNames.Amount12, ControlInfoPropertyNames.StaticImageUnderlay, ir);
+			configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.DisplayName, "回転角");
+			configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.SliderLargeChange, 0.25);
+			configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.SliderSmallChange, 0.05);
+			configUI.SetPropertyControlValue(PropertyNames.Amount13, ControlInfoPropertyNames.UpDownIncrement, 0.01);
+			return configUI;
 		}
 		#endregion
 
