@@ -261,7 +261,7 @@ namespace PaintDotNet
 	}
 
 	/// <summary>An image handed to a dialog control, such as the underlay of a centre picker.</summary>
-	public sealed class ImageResource : IDisposable
+	public sealed class ImageResource
 	{
 		private ImageResource(Image image)
 		{
@@ -273,11 +273,6 @@ namespace PaintDotNet
 		public static ImageResource FromImage(Image image)
 		{
 			return new ImageResource(image);
-		}
-
-		public void Dispose()
-		{
-			Image = null;
 		}
 	}
 }
