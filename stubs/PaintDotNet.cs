@@ -55,6 +55,17 @@ namespace PaintDotNet
 			return FromBgra(b, g, r, 255);
 		}
 
+		/// <summary>The pixel whose 32-bit BGRA value, read as a little-endian int, is bgra.</summary>
+		internal static ColorBgra FromInt32(int bgra)
+		{
+			return FromBgra((byte)bgra, (byte)(bgra >> 8), (byte)(bgra >> 16), (byte)(bgra >> 24));
+		}
+
+		internal int ToInt32()
+		{
+			return B | (G << 8) | (R << 16) | (A << 24);
+		}
+
 		public static implicit operator Color(ColorBgra c)
 		{
 			return Color.FromArgb(c.A, c.R, c.G, c.B);
@@ -90,12 +101,11 @@ namespace PaintDotNet
 		{
 			get
 			{
-				uint v = (uint)Marshal.ReadInt32(scan0, Offset(x, y));
-				return ColorBgra.FromBgra((byte)v, (byte)(v >> 8), (byte)(v >> 16), (byte)(v >> 24));
+				return ColorBgra.FromInt32(Marshal.ReadInt32(scan0, Offset(x, y)));
 			}
 			set
 			{
-				Marshal.WriteInt32(scan0, Offset(x, y), value.B | (value.G << 8) | (value.R << 16) | (value.A << 24));
+				Marshal.WriteInt32(scan0, Offset(x, y), value.ToInt32());
 			}
 		}
 

@@ -296,15 +296,12 @@ namespace PaintDotNet
 					{
 						Marshal.Copy(line, row, 0, row.Length);
 						for (int x = 0; x < row.Length; x++)
-							surface[x, y] = ColorBgra.FromBgra((byte)row[x], (byte)(row[x] >> 8), (byte)(row[x] >> 16), (byte)(row[x] >> 24));
+							surface[x, y] = ColorBgra.FromInt32(row[x]);
 					}
 					else
 					{
 						for (int x = 0; x < row.Length; x++)
-						{
-							ColorBgra c = surface[x, y];
-							row[x] = c.B | (c.G << 8) | (c.R << 16) | (c.A << 24);
-						}
+							row[x] = surface[x, y].ToInt32();
 						Marshal.Copy(row, 0, line, row.Length);
 					}
 				}
