@@ -57,10 +57,11 @@ namespace TextPlusEx
             FontStyle fontStyle = FontStyle.Regular;
             if (token.bold) fontStyle |= FontStyle.Bold;
             if (token.italic) fontStyle |= FontStyle.Italic;
-            Graphics g = new RenderArgs(dst).Graphics;
+            RenderArgs gArgs = new RenderArgs(dst);
+            Graphics g = gArgs.Graphics;
             g.TextRenderingHint = TextRenderingHint.AntiAlias;
             // Every call draws the whole text, clipped to the rectangle it owns.
-            g.Clip = new Region(rect);
+            using (Region clip = new Region(rect)) g.Clip = clip;
             Point origin = token.position ? new Point(token.positionX, token.positionY) : selection.Location;
             g.TranslateTransform(origin.X, origin.Y);
             // As in the rotate-text effects, a positive angle turns the block counter-clockwise.
@@ -136,6 +137,7 @@ namespace TextPlusEx
                     }
                 }
             }
+            gArgs.Dispose();
         }
     }
 }
